@@ -44,6 +44,7 @@ public class ButtonsInstantiateManager : MonoBehaviour
         }
         
         Container = GetComponent<ClassContainer>();//store the class
+        Container.SetListener();
         // Objs and indices are overwritten per panel, so the index at z always belongs to the same
         // panel as the object at z.
         for (int y = 0; y < AllPanels.Length; y++)

@@ -184,9 +184,9 @@ using System.Collections.Generic;
                 {
                     for (int j = 0; j < Instance.MetaData[i].CharacterAttributes.Count; j++)
                     {
-                        if (j == CharacterID + 1)
+                        if (j == UpgradeID)
                         {
-                            UpgradeData = Instance.MetaData[i].CharacterAttributes[CharacterID];
+                            UpgradeData = Instance.MetaData[i].CharacterAttributes[UpgradeID];
                         }
                     }
                 }

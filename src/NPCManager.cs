@@ -320,7 +320,7 @@ public class NPCManager : MonoBehaviour
             Reference.HideBattlePanel(true);
             if(SceneManager.GetActiveScene().name == "Toturial")
             {
-                ToturialCamera.Instance.ChangeCameraToSStart();
+                PlacementCamera.Instance.ChangeCameraToSStart();
             }
             else
             {

@@ -43,6 +43,7 @@ public class ReadDataFromJSON : MonoBehaviour
     public void GetData ()
     {
         MetaValues = null;
+        MaxCharacterId = 0;
         Meta = CSVParsing.Instance.readData(CSVPath);
 	     for (int i = 0; i < Meta.Count; i++) 
         {
@@ -98,6 +99,7 @@ public class ReadDataFromJSON : MonoBehaviour
     {
         List<MetaInfo> TempMeta = CSVParsing.Instance.readData(JSONPathFromHDD);
         MetaValues = null;
+        MaxCharacterId = 0;
         Meta = TempMeta;
 
         for (int i = 0; i < Meta.Count; i++)

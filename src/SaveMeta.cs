@@ -24,7 +24,7 @@ public class SaveMeta {
 }
 
 [Serializable]
-public class MetaCharacterIdentification {
+public class MetaInfo {
 	public int CharacterID;
 	public string Name;
 	public string Type;
