@@ -134,8 +134,11 @@ public class CameraMovement : MonoBehaviour {
 			MoveCamera (MoveX, MoveY);
 			RotateCamera (LookX, LookY);
 		}
-		// Saved after movement so the next shake offsets from where the camera ended this frame.
-		originalPos = Self.localPosition;
+		// Saved only while no shake runs, so a shake offsets from where the camera stood and
+		// returns there.
+		if (!shaketrue && !shaketrueMelee) {
+			originalPos = Self.localPosition;
+		}
 	}
 
 	void MoveCamera(float x, float y)

@@ -22,6 +22,7 @@ namespace CsvFiles
         {
             // Append is false and encoding is UTF-8, so an existing file at this path is
             // overwritten.
+            FixCsvFileName(ref fullName);
             StreamWriter = new StreamWriter(fullName, false, Encoding.UTF8);
         }
 

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using Example;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Every test starts the player afresh on its own save folder, with the shipped table imported.
+public abstract class GameTest
+{
+    protected readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "GameTests", Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Game.Import(null);
+        Game.Start(SaveFolder);
+    }
+
+    // What the game printed to the console while the action ran.
+    protected static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return printed.ToString();
+    }
+
+    protected static int Id(string name)
+    {
+        return GameMeta.GetMetaList().FindIndex(c => c.CharacterName == name);
+    }
+}
