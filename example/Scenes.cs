@@ -59,10 +59,10 @@ namespace Example
             Game.Print("Level reached: " + (SaveData.Instance.Level + 1));
         }
 
-        // Sandbox battles, one per unit family, each against two swordsmen on grid B.
+        // Sandbox battles, one per unit family (the epics stay locked), each against two swordsmen on grid B.
         public static void Sandbox(string family)
         {
-            string[] families = family != null ? new[] { family } : new[] { "Swordsman", "Giant", "Colossus", "Archer", "Gunner", "Knight", "Ram", "Tank", "Carrier", "Helicopter", "Bomber", "Dragon" };
+            string[] families = family != null ? new[] { family } : new[] { "Swordsman", "Giant", "Archer", "Gunner", "Knight", "Ram", "Tank", "Carrier", "Fighter", "Helicopter", "Bomber" };
             foreach (string troop in families)
             {
                 Battle battle = Battle.Load("GamePlay", true);
@@ -95,7 +95,7 @@ namespace Example
             Host.Run(8f);
             Game.Print("Camera after the glide to the battle view: " + battle.Placement.transform.position);
             bool ended = battle.RunToEnd(240f);
-            Game.Print("Tutorial battle ended: " + ended + "; level built: " + (LevelManager.Instance != null));
+            Game.Print("Tutorial battle ended: " + ended + "; no level built, team B was " + battle.Manager.TeamBTotal + " unit from the scene");
             Game.Show("End", battle.Canvas);
         }
 

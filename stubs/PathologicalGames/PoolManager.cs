@@ -83,9 +83,7 @@ namespace PathologicalGames
 
         void OnDestroy() { PoolManager.Pools.Remove(this); }
 
-        public Transform Spawn(GameObject prefab) { return Spawn(prefab.transform); }
         public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot) { return Spawn(prefab.transform, pos, rot); }
-        public Transform Spawn(Transform prefab) { return Spawn(prefab, prefab.position, prefab.rotation); }
 
         public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot)
         {
@@ -123,7 +121,6 @@ namespace PathologicalGames
             return source;
         }
 
-        public ParticleSystem Spawn(ParticleSystem prefab) { return Spawn(prefab, prefab.transform.position, prefab.transform.rotation); }
 
         public ParticleSystem Spawn(ParticleSystem prefab, Vector3 pos, Quaternion rot)
         {

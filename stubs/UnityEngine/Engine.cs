@@ -13,8 +13,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
-        public static void LogError(object message) { Console.WriteLine(message); }
         public static void LogException(Exception exception) { Console.WriteLine(exception); }
     }
 
@@ -26,14 +24,14 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "GameSave");
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-        public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
+        // By build index: the host holds no scene files, so the scene is unloaded and named only.
+        public static void LoadLevel(int index) { Host.LoadScene("Scene " + index, () => { }); }
     }
 
     public static class QualitySettings
     {
         static int level = 2;
         public static void SetQualityLevel(int index) { level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
         public static int GetQualityLevel() { return level; }
     }
 
@@ -47,8 +45,6 @@ namespace UnityEngine
         {
             switch (layerName)
             {
-                case "Default": return 0;
-                case "UI": return 5;
                 case "TeamA": return 10;
                 case "TeamB": return 11;
                 default: return -1;
@@ -59,7 +55,6 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path) { return Host.Resource(path); }
-        public static T Load<T>(string path) where T : Object { return Host.Resource(path) as T; }
     }
 
     public static class JsonUtility
@@ -89,15 +84,7 @@ namespace UnityEngine
         }
 
         public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
-        public static string ToJson(object obj, bool prettyPrint) { return ToJson(obj); }
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            object read = JsonSerializer.Deserialize(json, objectToOverwrite.GetType(), options);
-            foreach (JsonPropertyInfo p in options.GetTypeInfo(objectToOverwrite.GetType()).Properties)
-                p.Set(objectToOverwrite, p.Get(read));
-        }
     }
 
     public static class Screen
@@ -144,9 +131,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material;
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -155,9 +140,7 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public Vector3[] positions = new Vector3[2];
-        public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public struct AnimatorStateInfo
@@ -170,16 +153,10 @@ namespace UnityEngine
     {
         public float speed = 1f;
         public string state = "";
-        public List<string> triggers = new List<string>();
 
         public void Play(string stateName) { state = stateName; }
-        public void Play(string stateName, int layer) { state = stateName; }
 
-        public void SetTrigger(string name)
-        {
-            triggers.Add(name);
-            state = name;
-        }
+        public void SetTrigger(string name) { state = name; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state }; }
     }
@@ -188,14 +165,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float pitch = 1f;
-        public float volume = 1f;
         public bool loop;
         public bool isPlaying;
-        public int oneShots;
 
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { oneShots++; }
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     [Serializable]
@@ -233,7 +208,6 @@ namespace UnityEngine
             playedAt = Time.time;
         }
 
-        public void Stop() { isPlaying = false; }
         public bool IsAlive() { return isPlaying && (loop || Time.time - playedAt < duration); }
     }
 

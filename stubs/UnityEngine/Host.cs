@@ -17,10 +17,9 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal float wakeAt;
         internal int wakeFrame;
-        internal Coroutine waitFor;
         internal bool done;
     }
 
@@ -43,13 +42,9 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
         static bool loading;
         internal static string sceneName = "";
-        internal static string[] sceneList = new string[0];
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static Vector3 pointer;
         internal static int pointerDownFrame = -1;
-
-        // Host-only: builds the named scene as its scene file would; called by SceneManager.LoadScene.
-        public static Action<string> SceneBuilder;
 
         internal static IEnumerable<GameObject> Objects() { return objects.ToArray(); }
 
@@ -96,7 +91,6 @@ namespace UnityEngine
 
         public static void AddResource(string name, Object asset) { resources[name] = asset; }
         internal static Object Resource(string name) { return resources.TryGetValue(name, out Object o) ? o : null; }
-        public static void SetScenes(params string[] names) { sceneList = names; }
         public static void SetAxis(string axis, float value) { axes[axis] = value; }
 
         // Host-only: a touch (or mouse press) at a screen point, seen by Input during the next frame.
@@ -156,7 +150,6 @@ namespace UnityEngine
             {
                 if (!r.owner || !r.owner.gameObject.activeInHierarchy) r.done = true;
                 if (r.done) { routines.Remove(r); continue; }
-                if (r.waitFor != null && !r.waitFor.done) continue;
                 if (Time.frameCount >= r.wakeFrame && Time.time >= r.wakeAt - 1e-5f) Step(r);
                 if (r.done) routines.Remove(r);
             }
@@ -290,8 +283,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine r = new Coroutine { owner = owner };
-            r.stack.Push(routine);
+            Coroutine r = new Coroutine { owner = owner, routine = routine };
             routines.Add(r);
             Step(r);
             return r;
@@ -299,40 +291,20 @@ namespace UnityEngine
 
         static void Step(Coroutine r)
         {
-            r.waitFor = null;
-            while (r.stack.Count > 0)
-            {
-                IEnumerator top = r.stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); r.done = true; return; }
-                if (!more)
-                {
-                    r.stack.Pop();
-                    continue;
-                }
-                object current = top.Current;
-                if (current is IEnumerator nested)
-                {
-                    r.stack.Push(nested);
-                    continue;
-                }
-                r.wakeFrame = Time.frameCount + 1;
-                r.wakeAt = current is WaitForSeconds w ? Time.time + w.seconds : 0f;
-                r.waitFor = current as Coroutine;
-                return;
-            }
-            r.done = true;
+            try { r.done = !r.routine.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); r.done = true; }
+            if (r.done) return;
+            r.wakeFrame = Time.frameCount + 1;
+            r.wakeAt = r.routine.Current is WaitForSeconds w ? Time.time + w.seconds : 0f;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Coroutine only)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine r in routines)
-                if (r.owner == owner && (only == null || r == only)) r.done = true;
+                if (r.owner == owner) r.done = true;
         }
 
         internal static void Invoke(MonoBehaviour owner, string method, float time) { invokes.Add((owner, method, Time.time + time)); }
-        internal static void CancelInvoke(MonoBehaviour owner) { invokes.RemoveAll(i => i.owner == owner); }
 
         internal static void ScheduleDestroy(Object obj, float t)
         {

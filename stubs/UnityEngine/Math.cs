@@ -1,5 +1,4 @@
 // Plain stand-in for the Unity engine's math types (Vector2, Vector3, Quaternion, Mathf, Random, Color, Ray, Bounds, Space).
-#nullable disable
 using System;
 using System.Globalization;
 
@@ -12,27 +11,6 @@ namespace UnityEngine
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public static Vector2 zero => new Vector2(0f, 0f);
-        public static Vector2 one => new Vector2(1f, 1f);
-        public float magnitude => MathF.Sqrt(x * x + y * y);
-
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static bool operator ==(Vector2 a, Vector2 b)
-        {
-            float dx = a.x - b.x, dy = a.y - b.y;
-            return dx * dx + dy * dy < 9.99999944E-11f;
-        }
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
-
-        public override bool Equals(object other) => other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }
@@ -41,16 +19,13 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
-        public static Vector3 back => new Vector3(0f, 0f, -1f);
 
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
@@ -66,7 +41,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -111,44 +85,11 @@ namespace UnityEngine
             return dir * mag;
         }
 
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 d = target - current;
-            float sq = d.sqrMagnitude;
-            if (sq == 0f || (maxDistanceDelta >= 0f && sq <= maxDistanceDelta * maxDistanceDelta)) return target;
-            float dist = MathF.Sqrt(sq);
-            return current + d / dist * maxDistanceDelta;
-        }
-
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            double denom = Math.Sqrt((double)from.sqrMagnitude * to.sqrMagnitude);
-            if (denom < 1E-15) return 0f;
-            double dot = Math.Clamp(Dot(from, to) / denom, -1.0, 1.0);
-            return (float)(Math.Acos(dot) * (180.0 / Math.PI));
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 v, float maxLength)
-        {
-            float sq = v.sqrMagnitude;
-            if (sq > maxLength * maxLength) return v / MathF.Sqrt(sq) * maxLength;
-            return v;
-        }
-
-        public static Vector3 Project(Vector3 v, Vector3 onNormal)
-        {
-            float sq = Dot(onNormal, onNormal);
-            if (sq < Mathf.Epsilon) return zero;
-            return onNormal * (Dot(v, onNormal) / sq);
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal) => v - Project(v, planeNormal);
         public static Vector3 Min(Vector3 a, Vector3 b) =>
             new Vector3(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y), MathF.Min(a.z, b.z));
         public static Vector3 Max(Vector3 a, Vector3 b) =>
@@ -181,8 +122,6 @@ namespace UnityEngine
         }
 
         private static bool IsEqualUsingDot(float dot) => dot > 0.999999f;
-        public static bool operator ==(Quaternion a, Quaternion b) => IsEqualUsingDot(Dot(a, b));
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
@@ -241,7 +180,6 @@ namespace UnityEngine
                 }
                 return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
             }
-            set { this = Euler(value); }
         }
 
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
@@ -354,42 +292,23 @@ namespace UnityEngine
             if (angle == 0f) return to;
             return SlerpUnclamped(from, to, MathF.Min(1f, maxDegreesDelta / angle));
         }
-
-        public override bool Equals(object other) =>
-            other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-        public override int GetHashCode() =>
-            x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public static readonly float Epsilon = float.Epsilon;
         public const float Deg2Rad = PI * 2f / 360f;
         public const float Rad2Deg = 1f / Deg2Rad;
 
-        public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int v) => Math.Abs(v);
-        public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
-        public static float Sqrt(float f) => MathF.Sqrt(f);
-        public static float Sin(float f) => MathF.Sin(f);
-        public static float Cos(float f) => MathF.Cos(f);
-        public static float Atan2(float y, float x) => MathF.Atan2(y, x);
 
         public static float Clamp(float value, float min, float max) => value < min ? min : (value > max ? max : value);
-        public static int Clamp(int value, int min, int max) => value < min ? min : (value > max ? max : value);
         public static float Clamp01(float value) => value < 0f ? 0f : (value > 1f ? 1f : value);
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
 
         public static float MoveTowards(float current, float target, float maxDelta)
         {
@@ -397,30 +316,7 @@ namespace UnityEngine
             return current + Sign(target - current) * maxDelta;
         }
 
-        public static bool Approximately(float a, float b) =>
-            Math.Abs(b - a) < Max(1E-06f * Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
-        public static float Round(float f) => (float)Math.Round(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-
-        public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);
-
-        public static float DeltaAngle(float current, float target)
-        {
-            float delta = Repeat(target - current, 360f);
-            if (delta > 180f) delta -= 360f;
-            return delta;
-        }
-
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float delta = Repeat(b - a, 360f);
-            if (delta > 180f) delta -= 360f;
-            return a + delta * Clamp01(t);
-        }
 
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) =>
             SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
@@ -453,10 +349,6 @@ namespace UnityEngine
     {
         private static System.Random rng = new System.Random(12345);
 
-        public static void InitState(int seed) { rng = new System.Random(seed); }
-
-        public static float value => (float)rng.NextDouble();
-
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
@@ -472,49 +364,17 @@ namespace UnityEngine
                 }
             }
         }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    float sq = v.sqrMagnitude;
-                    if (sq > 1E-06f && sq <= 1f) return v / MathF.Sqrt(sq);
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.x * v.x + v.y * v.y <= 1f) return v;
-                }
-            }
-        }
     }
 
     public struct Color
     {
         public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1f; }
 
         public static Color white => new Color(1f, 1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color red => new Color(1f, 0f, 0f, 1f);
-        public static Color green => new Color(0f, 1f, 0f, 1f);
         public static Color blue => new Color(0f, 0f, 1f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
         public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
     public struct Ray
@@ -524,9 +384,8 @@ namespace UnityEngine
 
         public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
 
-        public Vector3 origin { get => m_Origin; set => m_Origin = value; }
-        public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
-        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
+        public Vector3 origin { get => m_Origin; }
+        public Vector3 direction { get => m_Direction; }
     }
 
     public struct Bounds
@@ -536,22 +395,15 @@ namespace UnityEngine
 
         public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
-        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+        public Vector3 center { get => m_Center; }
+        public Vector3 extents { get => m_Extents; }
+        public Vector3 min { get => m_Center - m_Extents; }
+        public Vector3 max { get => m_Center + m_Extents; }
 
         private void SetMinMax(Vector3 mn, Vector3 mx)
         {
             m_Extents = (mx - mn) * 0.5f;
             m_Center = mn + m_Extents;
-        }
-
-        public bool Contains(Vector3 p)
-        {
-            Vector3 mn = min, mx = max;
-            return p.x >= mn.x && p.x <= mx.x && p.y >= mn.y && p.y <= mx.y && p.z >= mn.z && p.z <= mx.z;
         }
 
         public bool Intersects(Bounds other)
@@ -562,12 +414,6 @@ namespace UnityEngine
         }
 
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.m_Center - bounds.m_Extents);
-            Encapsulate(bounds.m_Center + bounds.m_Extents);
-        }
 
         public bool IntersectRay(Ray ray, out float distance)
         {

@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { Host.ScheduleDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Host.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
@@ -78,7 +77,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         internal bool InPrefab { get { return transform.root.gameObject.prefab; } }
@@ -175,7 +173,6 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -194,20 +191,15 @@ namespace UnityEngine
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner == null ? null : owner.transform; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+        public string tag { get { return owner.tag; } }
 
         public bool CompareTag(string value) { return owner.tag == value; }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public void GetComponentsInChildren<T>(List<T> results) { owner.GetComponentsInChildren(results); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -232,11 +224,8 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Host.Call(this, methodName, null)); }
-        public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
-        public void StopCoroutine(Coroutine routine) { Host.StopCoroutines(this, routine); }
+        public void StopAllCoroutines() { Host.StopCoroutines(this); }
         public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time); }
-        public void CancelInvoke() { Host.CancelInvoke(this); }
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -298,7 +287,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
         public Vector3 lossyScale { get { return parentTransform == null ? m_LocalScale : Vector3.Scale(parentTransform.lossyScale, m_LocalScale); } }
 
@@ -314,14 +302,10 @@ namespace UnityEngine
             set { m_LocalRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -330,18 +314,14 @@ namespace UnityEngine
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
 
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
         public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 
         public void Translate(Vector3 translation, Space relativeTo)
         {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+            position += relativeTo == Space.Self ? rotation * translation : translation;
         }
 
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
         public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
 
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
@@ -364,8 +344,6 @@ namespace UnityEngine
     {
         public Vector2 offsetMin;
         public Vector2 offsetMax;
-        public Vector2 anchoredPosition;
-        public Vector2 sizeDelta = new Vector2(100f, 100f);
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }

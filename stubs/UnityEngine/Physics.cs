@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration, Impulse }
 
     public class Rigidbody : Component
     {
@@ -19,16 +19,11 @@ namespace UnityEngine
         public Vector3 centerOfMass;
 
         public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
-
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (!isKinematic) velocity += Change(force, mode);
         }
-
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
@@ -50,11 +45,7 @@ namespace UnityEngine
         {
             if (isKinematic) return;
             foreach (ConstantForce f in GetComponents<ConstantForce>())
-            {
-                if (!f.enabled) continue;
-                velocity += (f.force + transform.rotation * f.relativeForce) * (dt / mass);
-                angularVelocity += f.torque * (dt / mass);
-            }
+                if (f.enabled) velocity += f.force * (dt / mass);
             WheelCollider[] wheels = GetComponentsInChildren<WheelCollider>().Where(w => w.enabled && w.attachedRigidbody == this).ToArray();
             if (wheels.Length > 0)
             {
@@ -77,8 +68,6 @@ namespace UnityEngine
     public class ConstantForce : Behaviour
     {
         public Vector3 force;
-        public Vector3 relativeForce;
-        public Vector3 torque;
     }
 
     public class Collider : Component
@@ -124,9 +113,8 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
-        internal override Bounds LocalBox() { return new Bounds(center, Vector3.one * (radius * 2f)); }
+        internal override Bounds LocalBox() { return new Bounds(Vector3.zero, Vector3.one * (radius * 2f)); }
     }
 
     public class CapsuleCollider : Collider
@@ -172,17 +160,12 @@ namespace UnityEngine
     {
         public Collider collider;
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
     public static class Physics
@@ -248,8 +231,6 @@ namespace UnityEngine
             if (rb && rb.gameObject != to.gameObject) rb.gameObject.SendMessage(message, value);
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, ~0); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, ~0); }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
@@ -258,7 +239,7 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 if (c.bounds.IntersectRay(ray, out float distance) && distance <= maxDistance && distance < hitInfo.distance)
-                    hitInfo = new RaycastHit { collider = c, distance = distance, point = ray.GetPoint(distance) };
+                    hitInfo = new RaycastHit { collider = c, distance = distance };
             }
             return hitInfo.collider != null;
         }

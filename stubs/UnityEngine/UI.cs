@@ -108,8 +108,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static Scene GetActiveScene() { return new Scene { name = Host.sceneName }; }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(Host.sceneList[sceneBuildIndex]); }
-        public static void LoadScene(string sceneName) { Host.LoadScene(sceneName, () => Host.SceneBuilder?.Invoke(sceneName)); }
     }
 }
 

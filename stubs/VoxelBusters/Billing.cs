@@ -7,7 +7,7 @@ using System.Linq;
 namespace VoxelBusters.NativePlugins
 {
     public enum eBillingTransactionState { PURCHASED, FAILED, RESTORED }
-    public enum eBillingTransactionVerificationState { SUCCESS, FAILED, NOT_CHECKED }
+    public enum eBillingTransactionVerificationState { SUCCESS, FAILED }
 
     public class BillingProduct
     {
