@@ -108,10 +108,13 @@ namespace Example
                     level.UpgradeLevel + " health " + level.Health + " damage " + level.Damage + " speed " + level.Speed + " range " + level.AttackRange
                     + " delay " + level.AttackDelay + " coins " + level.CoinsPrice + " gems " + level.GemsPrice)));
             }
+            // CsvDestination adds the extension to a name without it; the file is read back by its full name.
+            path = path.EndsWith(".csv") ? path : path + ".csv";
             SaveMeta.Instance.Meta = ReadDataFromJSON.Instance.Meta;
             SaveMeta.Instance.Meta.ToCsv(path);
             List<MetaInfo> back = CSVParsing.Instance.readData(path);
-            Game.Print("Exported " + SaveMeta.Instance.Meta.Count + " rows to " + path + "; read back " + back.Count + " rows");
+            Game.Print("Exported " + SaveMeta.Instance.Meta.Count + " rows to " + path + "; read back " + back.Count + " rows, equal: "
+                + back.Select(JsonUtility.ToJson).SequenceEqual(SaveMeta.Instance.Meta.Select(JsonUtility.ToJson)));
         }
     }
 }

@@ -222,6 +222,8 @@ public class BattleTests : GameTest
         battle.Touch(battle.Cell(false, 4));
         battle.PressStart();
         Assert.Equal(1, battle.Manager.TeamBTotal);
+        Host.Run(7f);
+        Assert.True(Vector3.Distance(battle.Placement.PlayTimeCam.position, battle.Placement.transform.position) < 0.5f);
         Assert.True(battle.RunToEnd(120f));
         Assert.True(battle.Manager.ToturialComplete.activeSelf);
         Assert.False(battle.Manager.BattleCompleted.activeSelf || battle.Manager.BattleLoose.activeSelf);
