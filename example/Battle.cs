@@ -45,14 +45,7 @@ namespace Example
 
         void Build(string scene)
         {
-            new GameObject("EventSystem").AddComponent<EventSystem>();
-            GameObject ground = new GameObject("Ground");
-            ground.layer = 8;
-            BoxCollider floor = ground.AddComponent<BoxCollider>();
-            floor.center = new Vector3(0f, -0.5f, 0f);
-            floor.size = new Vector3(200f, 1f, 200f);
-            SpawnPool pool = new GameObject("Projectiles").AddComponent<SpawnPool>();
-            pool.poolName = "Projectiles";
+            SpawnPool pool = Game.Battlefield();
             Prefabs = new Prefabs();
 
             Canvas = Game.Ui("Canvas", null);

@@ -4,8 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using PathologicalGames;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Example
@@ -65,6 +67,20 @@ namespace Example
             }
             go.SetActive(active);
             return go;
+        }
+
+        // What every scene with units holds: the event system, the ground (layer 8) and the "Projectiles" pool.
+        public static SpawnPool Battlefield()
+        {
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            GameObject ground = new GameObject("Ground");
+            ground.layer = 8;
+            BoxCollider floor = ground.AddComponent<BoxCollider>();
+            floor.center = new Vector3(0f, -0.5f, 0f);
+            floor.size = new Vector3(200f, 1f, 200f);
+            SpawnPool pool = new GameObject("Projectiles").AddComponent<SpawnPool>();
+            pool.poolName = "Projectiles";
+            return pool;
         }
 
         public static Text Label(string name, Transform parent, string text = "")

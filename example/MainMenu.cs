@@ -61,20 +61,13 @@ namespace Example
 
             public void Build()
             {
-                new GameObject("EventSystem").AddComponent<EventSystem>();
+                SpawnPool pool = Game.Battlefield();
+                Prefabs = new Prefabs();
                 GameObject cam = new GameObject("Main Camera");
                 cam.tag = "MainCamera";
                 cam.AddComponent<Camera>();
                 cam.transform.position = new Vector3(0f, 15f, -15f);
                 cam.transform.rotation = Quaternion.Euler(35f, 0f, 0f);
-                GameObject ground = new GameObject("Ground");
-                ground.layer = 8;
-                BoxCollider floor = ground.AddComponent<BoxCollider>();
-                floor.center = new Vector3(0f, -0.5f, 0f);
-                floor.size = new Vector3(200f, 1f, 200f);
-                SpawnPool pool = new GameObject("Projectiles").AddComponent<SpawnPool>();
-                pool.poolName = "Projectiles";
-                Prefabs = new Prefabs();
 
                 Canvas = Game.Ui("Canvas", null);
                 CanvasGroup menuHud = Game.Group("Menu HUD", Canvas.transform);
