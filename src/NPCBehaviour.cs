@@ -158,13 +158,11 @@ public class NPCBehaviour : MonoBehaviour
 
     public void ChaseCars()
     {
-        if (TargetAI_B == null)
+        if (TargetGone())
         {
             SpinWheels(false);
-            StateManager.ChangeNPCState(NPCStates.Search);
             return;
         }
-        distanceToTarget = Vector3.Distance(transform.position, TargetAI_T.position);
         if (distanceToTarget <= AttackRange)
         {
             Stop();
@@ -183,9 +181,8 @@ public class NPCBehaviour : MonoBehaviour
     /// </summary>
     public void Strafe()
     {
-        if (TargetAI_B == null)
+        if (TargetGone())
         {
-            StateManager.ChangeNPCState(NPCStates.Search);
             return;
         }
         Body.velocity = Vector3.Cross(Vector3.up, Flat(TargetAI_T.position - transform.position)).normalized * Speed * 0.5f;
@@ -424,12 +421,10 @@ public class NPCBehaviour : MonoBehaviour
     /// </summary>
     bool Approach()
     {
-        if (TargetAI_B == null)
+        if (TargetGone())
         {
-            StateManager.ChangeNPCState(NPCStates.Search);
             return false;
         }
-        distanceToTarget = Vector3.Distance(transform.position, TargetAI_T.position);
         if (distanceToTarget <= AttackRange)
         {
             return true;
@@ -439,16 +434,28 @@ public class NPCBehaviour : MonoBehaviour
     }
 
     /// <summary>
-    /// A gone target means Search and one out of range means Chase.
+    /// A gone target means Search; otherwise distanceToTarget is kept up to date.
     /// </summary>
-    bool TargetInRange()
+    bool TargetGone()
     {
         if (TargetAI_B == null)
         {
             StateManager.ChangeNPCState(NPCStates.Search);
-            return false;
+            return true;
         }
         distanceToTarget = Vector3.Distance(transform.position, TargetAI_T.position);
+        return false;
+    }
+
+    /// <summary>
+    /// A gone target means Search and one out of range means Chase.
+    /// </summary>
+    bool TargetInRange()
+    {
+        if (TargetGone())
+        {
+            return false;
+        }
         if (distanceToTarget > AttackRange)
         {
             StateManager.ChangeNPCState(NPCStates.Chase);
