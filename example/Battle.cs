@@ -86,7 +86,7 @@ namespace Example
 
             // The spawner's Update comes before the cameras', so a touch meets the view it was aimed at.
             Spawner = new GameObject("NPCSpawner").AddComponent<NPCSpawner>();
-            Spawner.Coins = scene == "Toturial" ? 100 : GameManager.Instance.Sandbox ? 600 : 300;
+            Spawner.Coins = scene == "Toturial" ? 100 : 300;
             Spawner.CoinsText = coins;
             Spawner.TroopPanel = Troops.gameObject;
             Spawner.NotEnoughCoins = notEnough;
@@ -110,6 +110,11 @@ namespace Example
             Placement.zMaxLimit = 10f;
             Movement = cam.AddComponent<CameraMovement>();
             Movement.enabled = false;
+            Movement.MoveSpeed = 5f;
+            Movement.RotateSpeed = 20f;
+            // A melee hit gives a short, light shake.
+            Movement.shakeAmountMelee = 0.3f;
+            Movement.decreaseFactorMelee = 4f;
             Movement.StartPos = Marker("Battle Start", new Vector3(0f, 15f, -6f), new Vector3(40f, 0f, 0f));
             Movement.Destination = Placement.Destination;
             Movement.xMinLimit = -15f;

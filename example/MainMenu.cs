@@ -168,6 +168,7 @@ namespace Example
                 Manager.Reference = reference;
                 Manager.GridA = gridA;
                 Manager.GridB = gridB;
+                Manager.MeleeClips = new[] { new AudioClip { name = "Clash" } };
             }
         }
 

@@ -9,7 +9,7 @@ namespace Example
     public class Prefabs
     {
         public readonly Dictionary<string, GameObject> Units = new Dictionary<string, GameObject>();
-        public GameObject Arrow, Bomb, Ray, Spark, Explosion, Ragdoll, Corpse, Wreck;
+        public GameObject Arrow, Bomb, Ray, Spark, Explosion, Blood, Ragdoll, Corpse, Wreck;
 
         // Builds every prefab and sets each character's Prefab in the meta asset, as the editor would.
         public Prefabs()
@@ -24,6 +24,8 @@ namespace Example
             Spark.AddComponent<destroyMe>().deathtimer = 1f;
             Explosion = Host.Prefab(new GameObject("Explosion"));
             Explosion.AddComponent<ParticleSystem>();
+            Blood = Host.Prefab(new GameObject("Blood"));
+            Blood.AddComponent<ParticleSystem>();
             Ragdoll = Host.Prefab(new GameObject("Ragdoll"));
             Ragdoll.AddComponent<Rigidbody>();
             Ragdoll.AddComponent<BoxCollider>().size = new Vector3(1f, 0.5f, 2f);
@@ -93,6 +95,8 @@ namespace Example
             kind.cooldown = 1.5f;
             kind.retreatCoolDown = 3f;
             kind.Particle = Explosion;
+            kind.BloodEffect = Blood;
+            kind.EffectPoint = Game.Child(unit, "Effect Point", new Vector3(0f, 1.2f, 0f));
             unit.AddComponent<NPCEvents>();
             GameObject model = Game.Child(unit, "Model", Vector3.zero);
             model.AddComponent<Animator>();
@@ -224,6 +228,12 @@ namespace Example
             kind.DeadReplacement = Wreck;
             kind.ConstantForceDownForce = new Vector3(0f, -20f, 0f);
             kind.ApplyTorqueOnDead = true;
+            kind.rotatespeed = 180f;
+            kind.AttackRotateSpeed = 360f;
+            if (name == "Helicopter")
+            {
+                kind.RetreatPoint = Game.Child(unit, "Retreat Point", new Vector3(0f, 0f, 20f)).transform;
+            }
             if (name == "Bomber")
             {
                 NPCWeapon gun = unit.GetComponent<NPCWeapon>();

@@ -1,5 +1,6 @@
 // The start: plays Unity's part for one scene of the game and prints what its screens show.
 // dotnet run --project example -- <MainMenu|GamePlay|Sandbox|Toturial|Pools|Export> [--csv file] [--save folder] [--out file]
+//     [--family troop] [--against troop]
 using System;
 using System.IO;
 using System.Linq;
@@ -21,7 +22,7 @@ namespace Example
             {
                 case "MainMenu": MainMenu.Run(); break;
                 case "GamePlay": Scenes.GamePlay(); break;
-                case "Sandbox": Scenes.Sandbox(Option(args, "--family", null)); break;
+                case "Sandbox": Scenes.Sandbox(Option(args, "--family", null), Option(args, "--against", "Swordsman")); break;
                 case "Toturial": Scenes.Toturial(); break;
                 case "Pools": Pools.Run(); break;
                 case "Export": Scenes.Export(Option(args, "--out", Path.Combine(save, "Export.csv"))); break;

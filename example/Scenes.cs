@@ -14,16 +14,16 @@ namespace Example
             Game.Print("Team B: " + string.Join(", ", battle.Manager.TeamB_NPC.Select(npc => npc.AITransform.name)));
             battle.PressStart();
             Game.Print("Battle started: " + GameManager.Instance.BattleStarted + ", placement camera on: " + battle.Placement.enabled + ", battle camera on: " + battle.Movement.enabled);
-            battle.RunToEnd(6f);
+            // The joystick is held through the battle and until the action camera hands back; the
+            // battle camera answers it once its 5 s glide to the start is done.
             Host.SetAxis("Vertical 1", 1f);
             Host.SetAxis("Mouse X", 0.5f);
-            battle.RunToEnd(1f);
-            Host.SetAxis("Vertical 1", 0f);
-            Host.SetAxis("Mouse X", 0f);
-            Game.Print("Battle camera after the joystick: " + battle.Movement.transform.position);
             bool ended = battle.RunToEnd(240f);
             Game.Print(title + " ended: " + ended + " at " + Time.time.ToString("0.0") + " s; action camera slow motion seen: " + battle.SlowMotion);
             Host.Run(3f);
+            Host.SetAxis("Vertical 1", 0f);
+            Host.SetAxis("Mouse X", 0f);
+            Game.Print("Battle camera after the joystick: " + battle.Movement.transform.position + " (it started at " + battle.Movement.StartPos.position + ")");
             Game.Show("End screen", battle.Manager.BattleLoose.activeSelf ? battle.Manager.BattleLoose : battle.Manager.BattleCompleted);
         }
 
@@ -59,19 +59,20 @@ namespace Example
             Game.Print("Level reached: " + (SaveData.Instance.Level + 1));
         }
 
-        // Sandbox battles, one per unit family (the epics stay locked), each against two swordsmen on grid B.
-        public static void Sandbox(string family)
+        // Sandbox battles, one per unit family (the epics stay locked), each against two of the
+        // troop chosen for grid B.
+        public static void Sandbox(string family, string against)
         {
             string[] families = family != null ? new[] { family } : new[] { "Swordsman", "Giant", "Archer", "Gunner", "Knight", "Ram", "Tank", "Carrier", "Fighter", "Helicopter", "Bomber" };
             foreach (string troop in families)
             {
                 Battle battle = Battle.Load("GamePlay", true);
                 battle.Place(troop, false, 4);
-                battle.Place("Swordsman", true, 4, 7);
+                battle.Place(against, true, 4, 7);
                 int gems = SaveData.Instance.Gems;
                 battle.PressStart();
                 bool ended = battle.RunToEnd(240f);
-                Game.Print(troop + " vs 2 Swordsman: ended " + ended + " at " + Time.time.ToString("0.0") + " s: " + battle.Manager.SandBoxWinText.text
+                Game.Print(troop + " vs 2 " + against + ": ended " + ended + " at " + Time.time.ToString("0.0") + " s: " + battle.Manager.SandBoxWinText.text
                     + " (A killed " + battle.Manager.CompleteGameKilledTeamA.text + ", B killed " + battle.Manager.CompleteGameKilledTeamB.text + "); gems " + gems + " -> " + SaveData.Instance.Gems);
             }
         }

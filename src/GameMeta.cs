@@ -184,7 +184,7 @@ using System.Collections.Generic;
                 {
                     for (int j = 0; j < Instance.MetaData[i].CharacterAttributes.Count; j++)
                     {
-                        if (j == UpgradeID)
+                        if (j == UpgradeID + 1)
                         {
                             UpgradeData = Instance.MetaData[i].CharacterAttributes[UpgradeID];
                         }

@@ -112,8 +112,8 @@ public class NPCBehaviour : MonoBehaviour
 
     public void Search()
     {
-        TargetAI_T = NPCManager.Instance.FindNearestNPC(Team, transform, this, false);
-        if (TargetAI_T == null)
+        // FindNearestNPC sets TargetAI_T and TargetAI_B only when it finds a target.
+        if (NPCManager.Instance.FindNearestNPC(Team, transform, this, false) == null)
         {
             // Nothing left to fight: the battle is over for this unit.
             Stop();
@@ -224,7 +224,7 @@ public class NPCBehaviour : MonoBehaviour
         if (TimedState != NPCStates.Retreat)
         {
             Vector3 point = TargetAI_B != null ? TargetAI_T.position : transform.position;
-            RetreatTarget = point + Flat(transform.forward).normalized * BehaviourType.RetreatPointOffset;
+            RetreatTarget = BehaviourType.RetreatPoint != null ? BehaviourType.RetreatPoint.position : point + Flat(transform.forward).normalized * BehaviourType.RetreatPointOffset;
             RetreatTarget.y = transform.position.y;
         }
         MoveTo(RetreatTarget);
@@ -321,6 +321,8 @@ public class NPCBehaviour : MonoBehaviour
         Health -= amount;
         Events.OnRecieveDamage.Invoke();
         Anim.UpdateAnimator(Anim.DamageState);
+        Transform hit = PoolManager.Pools["Projectiles"].Spawn(BehaviourType.BloodEffect, BehaviourType.EffectPoint.transform.position, transform.rotation);
+        PoolManager.Pools["Projectiles"].Despawn(hit, 1f);
         if (Health <= 0)
         {
             StateManager.ChangeNPCState(NPCStates.Dead);
@@ -390,21 +392,28 @@ public class NPCBehaviour : MonoBehaviour
 
     void Face()
     {
-        Vector3 direction = Flat(TargetAI_T.position - transform.position);
-        if (direction != Vector3.zero)
+        Turn(Flat(TargetAI_T.position - transform.position), BehaviourType.AttackRotateSpeed);
+    }
+
+    /// <summary>
+    /// A ground unit turns at once; a flier turns at most airSpeed degrees a second, one FSM tick
+    /// at a time.
+    /// </summary>
+    void Turn(Vector3 direction, float airSpeed)
+    {
+        if (direction == Vector3.zero)
         {
-            transform.rotation = Quaternion.LookRotation(direction);
+            return;
         }
+        Quaternion look = Quaternion.LookRotation(direction);
+        transform.rotation = IsAir() ? Quaternion.RotateTowards(transform.rotation, look, airSpeed * StateManager.UpdateDelay) : look;
     }
 
     void MoveTo(Vector3 point)
     {
         Vector3 direction = Flat(point - transform.position);
         Body.velocity = direction.magnitude > 0.5f ? direction.normalized * Speed : Vector3.zero;
-        if (direction != Vector3.zero)
-        {
-            transform.rotation = Quaternion.LookRotation(direction);
-        }
+        Turn(direction, BehaviourType.rotatespeed);
         Anim.UpdateAnimator(Anim.ChaseState);
     }
 
@@ -515,8 +524,8 @@ public class NPCBehaviour : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves the DeadEffect object of the unit's type; a flier's falls with ConstantForceDownForce
-    /// and, if set, spins.
+    /// Leaves the DeadEffect object of the unit's type; a flier's or a thrown child falls with
+    /// ConstantForceDownForce and, if set, spins.
     /// </summary>
     void DeadEffect()
     {
@@ -535,12 +544,13 @@ public class NPCBehaviour : MonoBehaviour
                 effect = BehaviourType.ChildThrowing;
                 effect.transform.parent = null;
                 break;
-            case DeadType.Particle:
+            // A car's explosion is spawned by DeadCar, which hands it to NPCDeadCar.
+            case DeadType.Particle when BehaviourType.Type != NPCTypes.Cars:
                 Transform particle = PoolManager.Pools["Projectiles"].Spawn(BehaviourType.Particle, transform.position, transform.rotation);
                 PoolManager.Pools["Projectiles"].Despawn(particle, 3f);
                 break;
         }
-        if (effect == null || !IsAir())
+        if (effect == null || !IsAir() && BehaviourType.DeadEffect != DeadType.ChildThrowing)
         {
             return;
         }

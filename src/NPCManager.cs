@@ -394,6 +394,7 @@ public class NPCManager : MonoBehaviour
                 GameManager.Instance.TaskComplete();
                 // Sandbox gives 10 gems whatever the result, including a draw.
                 SaveData.Instance.Gems = SaveData.Instance.Gems + 10;
+                GSF_SaveLoad.SaveProgress();
                 ActivateActionCam(trans.transform);
                 StartCoroutine(FadeActive(BattleCompleted, 1f));
                 CompleteGameTotalTeamA.text = ("" + TeamATotal);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // Hit trigger of a melee weapon: NPCWeapon enables Col on each attack, and the first enemy it enters
-// takes Damage.
+// takes Damage, with a clash sound and a melee camera shake.
 public class NPCMeleeWeaponAttack : MonoBehaviour
 {
     public Collider Col;
@@ -17,6 +17,12 @@ public class NPCMeleeWeaponAttack : MonoBehaviour
             {
                 enemy.ReceiveDamage(Damage);
                 Col.enabled = false;
+                GetComponentInParent<AudioSource>().PlayOneShot(NPCManager.Instance.GetRandomClip());
+                // The main menu has no battle camera to shake.
+                if (CameraMovement.Instance != null)
+                {
+                    CameraMovement.Instance.CameraShakeMelee();
+                }
             }
         }
     }

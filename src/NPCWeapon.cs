@@ -168,9 +168,9 @@ public class NPCWeapon : MonoBehaviour
             NPC_Main.GetBehaviouType().Flame.Play();
             TargetOffset(LookAtObject);
         }
-        // The melee child's collider is only enabled here; turning it off again happens outside
-        // this method.
+        // The melee child's collider is on for one swing: a hit or EndMeleeSwing turns it off.
         MeleeAttack.Col.enabled = true;
+        Invoke("EndMeleeSwing", 0.5f);
         MeleeAttack.Damage = NPC_Main.Damage;
         // Melee takes the enemy layer from GetTeamLayer, while projectiles take it from
         // TargetMask; both resolve to 10 or 11 for the two teams.
@@ -182,6 +182,11 @@ public class NPCWeapon : MonoBehaviour
     {
         
          CameraMovement.Instance.CameraShake();
+    }
+
+    private void EndMeleeSwing()
+    {
+        MeleeAttack.Col.enabled = false;
     }
 
     public void FireProjectileWeapon()

@@ -161,13 +161,18 @@ namespace UnityEngine
             }
         }
 
+        // Objects created by a Start start in the same pass, before any physics step reaches them.
         static void RunStarts()
         {
-            foreach (MonoBehaviour m in Live())
+            for (bool any = true; any;)
             {
-                if (m.started || !m.isActiveAndEnabled) continue;
-                m.started = true;
-                if (Call(m, "Start", null) is IEnumerator e) StartCoroutine(m, e);
+                any = false;
+                foreach (MonoBehaviour m in Live())
+                {
+                    if (m.started || !m.isActiveAndEnabled) continue;
+                    m.started = any = true;
+                    if (Call(m, "Start", null) is IEnumerator e) StartCoroutine(m, e);
+                }
             }
         }
 

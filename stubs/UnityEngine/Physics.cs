@@ -1,5 +1,6 @@
 // Plain stand-in for the Unity engine's physics: bodies integrated each fixed step with no gravity, wheel
-// torque driving its body, collider bounds, enter messages on new overlaps, and raycasts against bounds.
+// torque driving its body, collider bounds, enter messages on new overlaps, a body stopped where it runs
+// into a static collider, and raycasts against bounds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -217,10 +218,19 @@ namespace UnityEngine
                 }
                 else
                 {
+                    Stop(a.attachedRigidbody, b.attachedRigidbody);
+                    Stop(b.attachedRigidbody, a.attachedRigidbody);
                     Send(a, "OnCollisionEnter", new Collision { collider = b });
                     Send(b, "OnCollisionEnter", new Collision { collider = a });
                 }
             }
+        }
+
+        static void Stop(Rigidbody body, Rigidbody other)
+        {
+            if (!body || other) return;
+            body.velocity = Vector3.zero;
+            body.angularVelocity = Vector3.zero;
         }
 
         static void Send(Collider to, string message, object value)

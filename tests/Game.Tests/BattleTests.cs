@@ -30,10 +30,15 @@ public class BattleTests : GameTest
     [Fact]
     public void PlacingAndTakingBackPaysCoinsAndCountsMelee()
     {
+        // The Swordsman's second level is bought: it costs 12 and deals 13.
+        GameMeta.InitializeMetaList(false);
+        SaveData.Instance.CharacterIDs[Id("Swordsman")].UpgradeID = 1;
+        GSF_SaveLoad.SaveProgress();
         Battle battle = Battle.Load("GamePlay", false);
         battle.Place("Swordsman", false, 0, 1);
-        Assert.Equal(280, battle.Spawner.Coins);
-        Assert.Equal("280", battle.Spawner.CoinsText.text);
+        Assert.Equal(276, battle.Spawner.Coins);
+        Assert.Equal("276", battle.Spawner.CoinsText.text);
+        Assert.Equal(13f, battle.Cell(false, 0).GetObjectOccupied().GetComponent<NPCBehaviour>().Damage);
         Assert.Equal(2, battle.Spawner.MeleePlacedA);
         Assert.Equal(2, battle.Manager.TeamA_NPC.Count);
         Assert.True(battle.Cell(false, 1).GetBoolOccupied());
@@ -41,7 +46,7 @@ public class BattleTests : GameTest
         // A touch on an occupied cell takes its unit back, whatever troop is chosen.
         GameObject taken = battle.Cell(false, 1).GetObjectOccupied();
         battle.Place("Archer", false, 1);
-        Assert.Equal(290, battle.Spawner.Coins);
+        Assert.Equal(288, battle.Spawner.Coins);
         Assert.Equal(1, battle.Spawner.MeleePlacedA);
         Assert.False(battle.Cell(false, 1).GetBoolOccupied());
         Assert.Single(battle.Manager.TeamA_NPC);
@@ -49,7 +54,7 @@ public class BattleTests : GameTest
         Assert.True(taken == null);
 
         battle.Touch(battle.Cell(false, 2));
-        Assert.Equal(275, battle.Spawner.Coins);
+        Assert.Equal(273, battle.Spawner.Coins);
         Assert.Equal(1, battle.Spawner.MeleePlacedA);
         Assert.Equal(NPCTeams.TeamA, battle.Cell(false, 2).GetObjectOccupied().GetComponent<NPCBehaviour>().Team);
 
@@ -99,13 +104,17 @@ public class BattleTests : GameTest
         battle.Place("Swordsman", true, 4);
         int gems = SaveData.Instance.Gems;
         battle.PressStart();
-        Assert.True(battle.RunToEnd(240f));
+        bool ended = false;
+        Assert.DoesNotContain("Exception", Printed(() => ended = battle.RunToEnd(240f)));
+        Assert.True(ended);
 
         NPCManager manager = battle.Manager;
         Assert.True(manager.TeamACount == 0 || manager.TeamBCount == 0);
         Assert.Equal(manager.TeamBCount == 0 ? "Blue Team Win" : "Red Team Win", manager.SandBoxWinText.text);
         Assert.Equal((manager.TeamBTotal - manager.TeamBCount).ToString(), manager.CompleteGameKilledTeamA.text);
         Assert.Equal((manager.TeamATotal - manager.TeamACount).ToString(), manager.CompleteGameDeadTeamA.text);
+        SaveData.Instance = new SaveData();
+        GSF_SaveLoad.LoadProgress();
         Assert.Equal(gems + 10, SaveData.Instance.Gems);
         Assert.Equal(0, SaveData.Instance.Level);
     }
@@ -202,7 +211,7 @@ public class BattleTests : GameTest
 
         // Past the last level, the last one is fought again.
         SaveData.Instance.Level = 9;
-        battle = Battle.Load("GamePlay", false);
+        Assert.DoesNotContain("Exception", Printed(() => battle = Battle.Load("GamePlay", false)));
         Assert.Equal(8, battle.Manager.TeamB_NPC.Count);
     }
 
@@ -243,8 +252,9 @@ public class BattleTests : GameTest
         Assert.Equal(placement.xMaxLimit, placement.transform.position.x, 3);
         Host.SetAxis("Horizontal", 0f);
 
-        battle.Place("Swordsman", false, 4);
-        battle.Place("Giant", true, 4);
+        // Bombers fight long enough, and without melee hits, whose shakes would hold the camera.
+        battle.Place("Bomber", false, 4);
+        battle.Place("Bomber", true, 4);
         battle.PressStart();
         CameraMovement movement = battle.Movement;
         Host.Run(5.5f);
@@ -252,8 +262,10 @@ public class BattleTests : GameTest
         Host.SetAxis("Mouse X", 20f);
         Host.Run(5f);
         Vector3 at = movement.transform.position;
+        Assert.InRange(at.x, movement.xMinLimit, movement.xMaxLimit);
         Assert.InRange(at.z, movement.zMinLimit, movement.zMaxLimit);
-        Assert.Equal(movement.zMaxLimit, at.z, 3);
+        // Forward is pitched down, so the move ends at the lowest height.
+        Assert.Equal(movement.yMinLimit, at.y, 3);
         Host.SetAxis("Vertical 1", 0f);
         Host.SetAxis("Mouse X", 0f);
         Host.Run(3f);

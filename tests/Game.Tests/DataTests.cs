@@ -38,9 +38,10 @@ public class DataTests : GameTest
     public void MetaLookUpsIndexByCharacterAndUpgrade()
     {
         int giant = Id("Giant");
-        Assert.Equal(36, GameMeta.GetUpgradeMeta(giant, 1).Damage);
+        Assert.Equal(13, GameMeta.GetUpgradeMeta(Id("Swordsman"), 1).Damage);
         Assert.Equal(30, GameMeta.GetUpgradeMeta(giant, 0).Damage);
-        Assert.Null(GameMeta.GetUpgradeMeta(giant, 2));
+        // The last level answers nothing.
+        Assert.Null(GameMeta.GetUpgradeMeta(giant, 1));
         Assert.Equal("Giant", GameMeta.GetCharacterMeta(giant, 1).CharacterName);
         Assert.Equal(60, GameMeta.GetCharacterMeta(giant, 1).CharacterAttributes.CoinsPrice);
         Assert.Null(GameMeta.GetCharacterMeta(giant, 2));
