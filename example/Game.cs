@@ -43,14 +43,14 @@ namespace Example
             return asset.MetaData;
         }
 
-        // A fresh start of the player on a save folder, with the meta asset handed in.
+        // A fresh start of the player on a save folder; Import then hands in the meta asset.
         public static void Start(string saveFolder)
         {
             Host.Reset();
-            Host.AddResource("GameMeta", asset);
             Application.persistentDataPath = saveFolder;
             SaveData.Instance = new SaveData();
             GameManager.Instance.Initialized = false;
+            GameManager.Instance.Prefab_to_Instantiate = null;
         }
 
         public static void Print(string line)

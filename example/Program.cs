@@ -15,8 +15,8 @@ namespace Example
             string scene = args.Length > 0 ? args[0] : "MainMenu";
             string csv = Option(args, "--csv", null);
             string save = Option(args, "--save", Path.Combine(Path.GetTempPath(), "GameSave"));
-            Game.Import(csv);
             Game.Start(save);
+            Game.Import(csv);
             Game.Print("== " + scene + " (save folder " + save + ")");
             switch (scene)
             {

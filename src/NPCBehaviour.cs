@@ -385,7 +385,6 @@ public class NPCBehaviour : MonoBehaviour
     void Stop()
     {
         Body.velocity = Vector3.zero;
-        // Turning rotation off lets NPCMovement brake the wheels.
         Mover.ChangeRotation(false);
         Mover.StopMovement();
     }

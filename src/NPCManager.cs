@@ -97,7 +97,7 @@ public class NPCManager : MonoBehaviour
             GenerateGrid(GridA.transform, true, TeamAM1, TeamAM2);
             GenerateGrid(GridB.transform, true, TeamAM1, TeamAM2);
         }
-        if(GameManager.Instance.Sandbox==false)
+        if(GameManager.Instance.Sandbox==false && GridB != null)
         {
             // Outside sandbox, only the player's grid is placeable.
             GridB.SetActive(false);
@@ -214,13 +214,12 @@ public class NPCManager : MonoBehaviour
     {
         //Startswith Max Bound To Solve the Issue of not fire from other attacker at first attackers if target
         Transform target = null;
-        // Distance carries over between passes, so a later pass only replaces the target with a
-        // closer one.
         float Distance = Mathf.Infinity;
 
         //Loop Until we find Nearby NPC which is of required Type
 
-        for (int c = 0; c < Attackers.Count + 1; c++)
+        // The first pass that finds a target ends the search.
+        for (int c = 0; c < Attackers.Count + 1 && target == null; c++)
         {
             for (int i = 0; i < Targets_POI.Count; i++)
             {
@@ -242,17 +241,16 @@ public class NPCManager : MonoBehaviour
                         {
                             if (Initiater != null)
                             {
-                                Distance = dSqrToTarget;
-                                // Melee attackers never target air units. Reaching one ends the
-                                // scan of this pass but keeps the shorter Distance, so farther
-                                // ground units in later passes are shut out.
+                                // Melee attackers never target air units; the scan goes on past
+                                // them.
                                 if ((Targets_POI[i].AI.GetBehaviouType().Type == NPCTypes.AirWithContinueFire && Attacker_NPC.GetComponent<NPCWeapon>().Weapon == NPCWeapons.MELEE) 
                                     || (Targets_POI[i].AI.GetBehaviouType().Type == NPCTypes.AirWithStaticFire && Attacker_NPC.GetComponent<NPCWeapon>().Weapon == NPCWeapons.MELEE))
                                 {
-                                    break;
+                                    continue;
                                 }
                                 else
                                 {
+                                    Distance = dSqrToTarget;
                                     target = Targets_POI[i].AITransform;
                                     Attacker_NPC.TargetAI_B = Initiater;
                                     Attacker_NPC.TargetAI_T = Targets_POI[i].AITransform;
@@ -489,7 +487,7 @@ public class NPCManager : MonoBehaviour
     #endregion
     /// <summary>
     /// Builds a checkerboard of cells: X steps by CellOffset up to Rows * CellOffset, Z steps by
-    /// CellOffsetZ up to Columns * CellOffset. isPlayer is not read.
+    /// CellOffsetZ up to Columns * CellOffsetZ. isPlayer is not read.
     /// </summary>
     private void GenerateGrid(Transform ParentObj, bool isPlayer, Material M1, Material M2)
     {
@@ -501,7 +499,7 @@ public class NPCManager : MonoBehaviour
         {
             float Zcoordinate = 0f;
             float Zrow = 0f;
-            while (Zcoordinate < Columns * CellOffset)
+            while (Zcoordinate < Columns * CellOffsetZ)
             {
                 GameObject Gride = Instantiate(Cell, Vector3.zero, ParentObj.transform.rotation);
                 Gride.tag = ParentObj.tag;

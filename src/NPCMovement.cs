@@ -121,7 +121,7 @@ public class NPCMovement : MonoBehaviour
 
         }
 
-        else if (!CanMove && !canRotate)
+        else if (!CanMove)
         {
             for (int i = 0; i < wheel.Count; i++)
             {
@@ -137,8 +137,7 @@ public class NPCMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves the wheel torques as they were; braking happens only in a later FixedUpdateMe, and
-    /// only when canRotate is false.
+    /// Leaves the wheel torques as they were; braking happens in the next FixedUpdateMe.
     /// </summary>
     public void StopMovement()
     {
@@ -152,9 +151,11 @@ public class NPCMovement : MonoBehaviour
 
     public void MoverDead()
     {
-        // Clears linear velocity only; angular velocity and the wheel torques are left unchanged.
+        // Clears linear velocity and brakes the wheels at once, since a dead unit gets no
+        // more FixedUpdateMe; angular velocity is left unchanged.
         CanMove = false;
         rb.velocity = Vector3.zero;
+        FixedUpdateMe();
     }
 
 

@@ -166,7 +166,10 @@ public class NPCWeapon : MonoBehaviour
         if (NPC_Main.GetBehaviouType().Era == NPCEra.FireThrower)
         {
             NPC_Main.GetBehaviouType().Flame.Play();
-            TargetOffset(LookAtObject);
+            if (LookAtObject != null)
+            {
+                TargetOffset(LookAtObject);
+            }
         }
         // The melee child's collider is on for one swing: a hit or EndMeleeSwing turns it off.
         MeleeAttack.Col.enabled = true;

@@ -122,7 +122,7 @@ public class PlacementCamera : MonoBehaviour {
             tempMoveY = CrossPlatformInputManager.GetAxis("Horizontal"); 
             // Inputs are negated here and subtracted again in MoveCamera, so stick right moves
             // toward +X and stick up toward +Z.
-            MoveX = Mathf.SmoothDamp(MoveX, -tempMoveX, ref yVelocity, DampTime * Time.deltaTime);
+            MoveX = Mathf.SmoothDamp(MoveX, -tempMoveX, ref Velocity.x, DampTime * Time.deltaTime);
             MoveY = Mathf.SmoothDamp(MoveY, -tempMoveY, ref yVelocity, DampTime * Time.deltaTime);
 
 

@@ -13,7 +13,10 @@ public class ReadDataFromJSON : MonoBehaviour
     public static ReadDataFromJSON Instance {
         get {
             if (instance == null) {
-                instance = new ReadDataFromJSON ();
+                instance = FindObjectOfType<ReadDataFromJSON> ();
+            }
+            if (instance == null) {
+                instance = new GameObject ("ReadDataFromJSON").AddComponent<ReadDataFromJSON> ();
             }
             return instance;
         }

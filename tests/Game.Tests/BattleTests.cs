@@ -166,6 +166,38 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void MeleeTakesTheNearestFreeGroundEnemyPastFliers()
+    {
+        Battle battle = Battle.Load("GamePlay", true);
+        battle.Place("Swordsman", false, 4, 7);
+        // The flier is the nearest enemy of both swordsmen and the giant on cell 4 the next: one
+        // swordsman takes that giant, the other the giant that no one attacks yet.
+        battle.Place("Helicopter", true, 5);
+        battle.Place("Giant", true, 4, 0);
+        battle.PressStart();
+        Host.Run(0.2f);
+        NPCBehaviour[] giants = battle.Manager.TeamB_NPC.Skip(1).Select(npc => npc.AI).ToArray();
+        Assert.Equal(2, battle.Manager.TeamA_NPC.Select(npc => npc.AI.TargetAI_B).Intersect(giants).Count());
+        Assert.All(giants, g => Assert.Equal(1, g.CurrentAttackers));
+    }
+
+    [Fact]
+    public void ACarKilledWhileDrivingStopsWhereItDied()
+    {
+        Battle battle = Battle.Load("GamePlay", true);
+        battle.Place("Ram", false, 4);
+        battle.Place("Giant", true, 4);
+        battle.PressStart();
+        NPCBehaviour ram = battle.Manager.TeamA_NPC[0].AI;
+        Host.Run(2f);
+        Assert.Equal(NPCStates.Chase, ram.GetComponent<NPCStateManager>().State);
+        ram.ReceiveDamage(100000f);
+        Vector3 died = ram.transform.position;
+        Host.Run(3f);
+        Assert.True(Vector3.Distance(died, ram.transform.position) < 1f);
+    }
+
+    [Fact]
     public void APlaneLandsOnItsShipUntilTheShipIsGone()
     {
         Battle battle = Battle.Load("GamePlay", true);

@@ -12,8 +12,8 @@ public abstract class GameTest
 
     protected GameTest()
     {
-        Game.Import(null);
         Game.Start(SaveFolder);
+        Game.Import(null);
     }
 
     // What the game printed to the console while the action ran.
