@@ -16,8 +16,8 @@ public class ButtonsInstantiateManager : MonoBehaviour
     private List<GameObject> Objs;//instantiated Objects
     private List<int> indices;//which index of troops in current panel
     private ClassContainer Container;//storing characters with respective to panel
-    private int b;
-    private int c;
+    private int characterId;
+    private int upgradeId;
     private bool checkCountOfEpic;
     private int epicNumber;
     public bool UnLockEpicForTesting;
@@ -58,11 +58,11 @@ public class ButtonsInstantiateManager : MonoBehaviour
                 {
                     // The meta index from the panel maps into the saved list, so CharacterIDs must
                     // be at least as long as the meta list.
-                    b = SaveData.Instance.CharacterIDs[indices[z]].CharacterID;//get character id from saved list according to index
-                    c = SaveData.Instance.CharacterIDs[indices[z]].UpgradeID;//get upgrade id from saved list according to index
-                    Objs[z].GetComponent<ShowImageOnButtons>().picture = GameMeta.GetMetaList()[b].Icon;//set the imageon button to character image
-                    Objs[z].GetComponent<ShowImageOnButtons>().characterId = b;//set the character id in script
-                    Objs[z].GetComponent<ShowImageOnButtons>().UpgradeId = c;//set the upgrade on the index on script
+                    characterId = SaveData.Instance.CharacterIDs[indices[z]].CharacterID;//get character id from saved list according to index
+                    upgradeId = SaveData.Instance.CharacterIDs[indices[z]].UpgradeID;//get upgrade id from saved list according to index
+                    Objs[z].GetComponent<ShowImageOnButtons>().picture = GameMeta.GetMetaList()[characterId].Icon;//set the imageon button to character image
+                    Objs[z].GetComponent<ShowImageOnButtons>().characterId = characterId;//set the character id in script
+                    Objs[z].GetComponent<ShowImageOnButtons>().UpgradeId = upgradeId;//set the upgrade on the index on script
                     Objs[z].GetComponent<ShowImageOnButtons>().specification = specification;//set which information panel to show
                     Objs[z].GetComponent<ShowImageOnButtons>().EpicStartingIndex = epicNumber;//index of the first epic character
                 }
@@ -71,13 +71,13 @@ public class ButtonsInstantiateManager : MonoBehaviour
                 {
                     // Epic buttons read saved epics by position z, so EpicCharacters must list
                     // epics in the same order as the meta list.
-                    b = SaveData.Instance.EpicCharacters[z].CharacterID;//character on index z on list
-                    Objs[z].GetComponent<ShowImageOnButtons>().picture = GameMeta.GetMetaList()[b].Icon;//get the icon accroding to index
-                    Objs[z].GetComponent<ShowImageOnButtons>().characterId = b;//set the character id in button
+                    characterId = SaveData.Instance.EpicCharacters[z].CharacterID;//character on index z on list
+                    Objs[z].GetComponent<ShowImageOnButtons>().picture = GameMeta.GetMetaList()[characterId].Icon;//get the icon accroding to index
+                    Objs[z].GetComponent<ShowImageOnButtons>().characterId = characterId;//set the character id in button
                     Objs[z].GetComponent<ShowImageOnButtons>().UpgradeId = 0;//no upgrade
-                    // x is the position in EpicCharacters that ShowImageOnButtons reads to decide
+                    // EpicIndex is the position in EpicCharacters that ShowImageOnButtons reads to decide
                     // locked or unlocked.
-                    Objs[z].GetComponent<ShowImageOnButtons>().x = z;//x is for check wether the epic is unlock or not
+                    Objs[z].GetComponent<ShowImageOnButtons>().EpicIndex = z;//EpicIndex is for check wether the epic is unlock or not
                     Objs[z].GetComponent<ShowImageOnButtons>().specification = specification;//which panel to chow
                     Objs[z].GetComponent<ShowImageOnButtons>().Locked = Locked;//Locked panel which to be shown if character is not unlock
                     Objs[z].GetComponent<ShowImageOnButtons>().EpicStartingIndex = epicNumber;//index of the first epic character

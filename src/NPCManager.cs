@@ -193,17 +193,16 @@ public class NPCManager : MonoBehaviour
     /// </summary>
     public Transform FindNearestNPC(NPCTeams Team, Transform Attacker_T, NPCBehaviour Attacker_NPC, bool GetFromCurrentAttackers)
     {
-        Transform a = null;
-        Vector3 b = Attacker_T.position;
+        Transform target = null;
         if (IsPlayerNPC(Team))
         {
-            a = SearchForTargetNPC(TeamA_NPC, TeamB_NPC, b, Attacker_NPC);
+            target = SearchForTargetNPC(TeamA_NPC, TeamB_NPC, Attacker_T.position, Attacker_NPC);
         }
         else
         {
-            a = SearchForTargetNPC(TeamB_NPC, TeamA_NPC, b, Attacker_NPC);
+            target = SearchForTargetNPC(TeamB_NPC, TeamA_NPC, Attacker_T.position, Attacker_NPC);
         }
-        return a;
+        return target;
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ public class ShowImageOnButtons : MonoBehaviour
     public int UpgradeId;
 
     public int EpicStartingIndex;
-    public int x;
+    public int EpicIndex;
     public ShowSpecificationOfArmyMan specification;//which panel to show on click button
     public GameObject Locked;//locked panel
     public Text PriceTextBox;//what will be the price of that soldier
@@ -31,8 +31,8 @@ public class ShowImageOnButtons : MonoBehaviour
         if (characterId >= EpicStartingIndex)
         {
 
-            // x selects the saved epic; locked epics show "Locked" instead of a price.
-            if (SaveData.Instance.EpicCharacters[x].Unlock)//if we click on daemon or clown
+            // EpicIndex selects the saved epic; locked epics show "Locked" instead of a price.
+            if (SaveData.Instance.EpicCharacters[EpicIndex].Unlock)//if we click on daemon or clown
             {
 
                 PriceTextBox.text = GameMeta.GetCharacterMeta(characterId, UpgradeId).CharacterAttributes.CoinsPrice.ToString();
@@ -67,7 +67,7 @@ public class ShowImageOnButtons : MonoBehaviour
 
             if (GetComponentInParent<InstantiateButtons>().type == CharacterTypes.Epic)//if clicked character is epic one
             {
-                if (SaveData.Instance.EpicCharacters[x].Unlock)//if we click on daemon or clown
+                if (SaveData.Instance.EpicCharacters[EpicIndex].Unlock)//if we click on daemon or clown
                 {
                     // Turning the panel off and on resets it even when it is already visible.
                     specification.gameObject.SetActive(false);

@@ -60,27 +60,27 @@ public class ReadDataFromJSON : MonoBehaviour
         // Rows with ID 0 or below are never grouped.
         for (int i = 0; i < MaxCharacterId; i++) 
         {
-            val = RetrieveValueOfSameCharacter(Meta , (i+1));
+            SameCharacterRows = RetrieveValueOfSameCharacter(Meta , (i+1));
             GameMetaData StorageData = new GameMetaData();
             StorageData.CharacterAttributes = new List<CharacterAttribute>();
-            for (int j = 0;j < val.Count; j++) 
+            for (int j = 0;j < SameCharacterRows.Count; j++) 
             {
                 CharacterAttribute NewCharAttributes = new CharacterAttribute();
-                MetaInfo T = Meta[val[j]];
+                MetaInfo Row = Meta[SameCharacterRows[j]];
 
-                NewCharAttributes.Health = T.Health;
-                NewCharAttributes.AttackDelay = T.AttackDelay;
-                NewCharAttributes.Damage = T.Damage;
-                NewCharAttributes.GemsPrice = T.Gems;
-                NewCharAttributes.CoinsPrice = T.Coins;
-                NewCharAttributes.AttackRange = T.Range;
-                NewCharAttributes.Speed = T.Speed;
+                NewCharAttributes.Health = Row.Health;
+                NewCharAttributes.AttackDelay = Row.AttackDelay;
+                NewCharAttributes.Damage = Row.Damage;
+                NewCharAttributes.GemsPrice = Row.Gems;
+                NewCharAttributes.CoinsPrice = Row.Coins;
+                NewCharAttributes.AttackRange = Row.Range;
+                NewCharAttributes.Speed = Row.Speed;
 
                 // An upgrade number outside the four levels leaves UpgradeLevel at its default.
-                SetUpgradeValue(NewCharAttributes , T.Upgrades);
+                SetUpgradeValue(NewCharAttributes , Row.Upgrades);
                 // Type and name are set on every row, so the last row of a character decides them.
-                SetCharacterType(StorageData, T.Type);
-                StorageData.CharacterName = T.Name;
+                SetCharacterType(StorageData, Row.Type);
+                StorageData.CharacterName = Row.Name;
 
                 StorageData.CharacterAttributes.Add(NewCharAttributes);
 
@@ -98,9 +98,9 @@ public class ReadDataFromJSON : MonoBehaviour
     /// <summary>
     /// Same grouping as GetData(), but reads the given path without storing it in CSVPath.
     /// </summary>
-    public void GetData(string JSONPathFromHDD)
+    public void GetData(string CSVPathFromHDD)
     {
-        List<MetaInfo> TempMeta = CSVParsing.Instance.readData(JSONPathFromHDD);
+        List<MetaInfo> TempMeta = CSVParsing.Instance.readData(CSVPathFromHDD);
         MetaValues = null;
         MaxCharacterId = 0;
         Meta = TempMeta;
@@ -116,25 +116,25 @@ public class ReadDataFromJSON : MonoBehaviour
         MetaValues = new List<GameMetaData>();
         for (int i = 0; i < MaxCharacterId; i++)
         {
-            val = RetrieveValueOfSameCharacter(Meta, (i + 1));
+            SameCharacterRows = RetrieveValueOfSameCharacter(Meta, (i + 1));
             GameMetaData StorageData = new GameMetaData();
             StorageData.CharacterAttributes = new List<CharacterAttribute>();
-            for (int j = 0; j < val.Count; j++)
+            for (int j = 0; j < SameCharacterRows.Count; j++)
             {
                 CharacterAttribute NewCharAttributes = new CharacterAttribute();
-                MetaInfo T = Meta[val[j]];
+                MetaInfo Row = Meta[SameCharacterRows[j]];
 
-                NewCharAttributes.Health = T.Health;
-                NewCharAttributes.AttackDelay = T.AttackDelay;
-                NewCharAttributes.Damage = T.Damage;
-                NewCharAttributes.GemsPrice = T.Gems;
-                NewCharAttributes.CoinsPrice = T.Coins;
-                NewCharAttributes.AttackRange = T.Range;
-                NewCharAttributes.Speed = T.Speed;
+                NewCharAttributes.Health = Row.Health;
+                NewCharAttributes.AttackDelay = Row.AttackDelay;
+                NewCharAttributes.Damage = Row.Damage;
+                NewCharAttributes.GemsPrice = Row.Gems;
+                NewCharAttributes.CoinsPrice = Row.Coins;
+                NewCharAttributes.AttackRange = Row.Range;
+                NewCharAttributes.Speed = Row.Speed;
 
-                SetUpgradeValue(NewCharAttributes, T.Upgrades);
-                SetCharacterType(StorageData, T.Type);
-                StorageData.CharacterName = T.Name;
+                SetUpgradeValue(NewCharAttributes, Row.Upgrades);
+                SetCharacterType(StorageData, Row.Type);
+                StorageData.CharacterName = Row.Name;
 
                 StorageData.CharacterAttributes.Add(NewCharAttributes);
 
@@ -195,7 +195,7 @@ public class ReadDataFromJSON : MonoBehaviour
 	/// <summary>
 	/// Reassigned for each character by RetrieveValueOfSameCharacter.
 	/// </summary>
-	List<int> val = new List<int>();
+	List<int> SameCharacterRows = new List<int>();
 
 	/// <summary>
 	/// Returns positions in Meta, not the rows themselves, for every row with this ID, in file
@@ -213,7 +213,7 @@ public class ReadDataFromJSON : MonoBehaviour
 		return CharacterList;
 	}
 
-    public void SetVariables(string JSONPathFromHDD) {
-        CSVPath = JSONPathFromHDD;
+    public void SetVariables(string CSVPathFromHDD) {
+        CSVPath = CSVPathFromHDD;
     }
 }
