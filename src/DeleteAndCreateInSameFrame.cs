@@ -16,14 +16,14 @@ public class DeleteAndCreateInSameFrame : MonoBehaviour
     {
         while (true)
         {
-            var inst = (SpawnPool)Instantiate(poolPrefab);
+            var inst = Instantiate(poolPrefab);
 
             yield return new WaitForSeconds(2f);
 
             // Destroy and re-instantiate happen in the same frame, with no yield between them.
             PoolManager.Pools.Destroy(inst.poolName);
 
-            inst = (SpawnPool)Instantiate(poolPrefab);
+            inst = Instantiate(poolPrefab);
 
             yield return new WaitForSeconds(2f);
 

@@ -103,16 +103,12 @@ using System.Collections.Generic;
 
         public static void AddCharacterToSaveData(int charID)
         {
-            CharacterIdentification Upgrades = new CharacterIdentification(charID, 0);
-            SaveData.Instance.CharacterIDs.Add(Upgrades);
-            Upgrades = null;
+            SaveData.Instance.CharacterIDs.Add(new CharacterIdentification(charID, 0));
         }
 
         public static void AddEpicCharacterToSaveData(int charID, bool check)
         {
-            EpicCharacterInfo EpicUpgrades = new EpicCharacterInfo(charID, check);
-            SaveData.Instance.EpicCharacters.Add(EpicUpgrades);
-            EpicUpgrades = null;
+            SaveData.Instance.EpicCharacters.Add(new EpicCharacterInfo(charID, check));
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ public class GraphicsSettings : MonoBehaviour {
    public void SetSliderValueToLastTime(Slider graphicsSlider)
     {
         // Restores the saved step, not the quality level.
-        graphicsSlider.value = (float)SaveData.Instance.qualitysetting;
+        graphicsSlider.value = SaveData.Instance.qualitysetting;
     }
     public void ChangeQuality(int level)
     {

@@ -15,6 +15,5 @@ public class NPCMaterial : MonoBehaviour
     public void Init()
     {
         NPC_Main = GetComponentInParent<NPCBehaviour>();
-        SkinnedMeshRenderer renderer = GetComponent<SkinnedMeshRenderer>();
     }
 }

@@ -44,7 +44,7 @@ public class UpgradeCharacters : MonoBehaviour
                 {
 
 
-                    GameObject temp = Instantiate(Prefab, new Vector3(Info[i - 1].transform.position.x, Info[i - 1].transform.position.y, Info[i - 1].transform.position.z), Quaternion.identity, parent);
+                    GameObject temp = Instantiate(Prefab, Info[i - 1].transform.position, Quaternion.identity, parent);
                     ClassButtons.Add(temp.GetComponentInChildren<Button>());
                     Info.Add(temp.GetComponent<UpgradeInfo>());
 
