@@ -17,7 +17,7 @@ namespace Example
         {
             public Prefabs Prefabs;
             public GameObject Canvas;
-            // J4: troop menu, class buttons, type tabs, panel swap.
+            // Troop menu, class buttons, type tabs, panel swap.
             public ButtonsInstantiateManager Troops;
             public ClassContainer Classes;
             public ArmySelection Selection;
@@ -26,21 +26,21 @@ namespace Example
             public ActiveDeactiveObjects MainPanel;
             public GameObject ModePanel;
             public Button ShowModes, HideModes;
-            // J5: upgrade shop.
+            // Upgrade shop.
             public UpgradeCharacters Upgrades;
             public UpgradeLogic Logic;
-            // J6: graphics settings.
+            // Graphics settings.
             public GraphicsSettings Graphics;
             public Slider Quality;
             public Toggle PostProcessing;
             public Button SettingsButton;
-            // J13, J14, J15.
+            // Leaderboard, purchases, analytics.
             public LeaderBoardScript LeaderBoard;
             public Button AddScore, ShowBoard, LogOut;
             public PurchaseController Purchase;
             public Button Buy, Restore;
             public ReportAnalytics Analytics;
-            // J11: background battle.
+            // Background battle.
             public NPCManager Manager;
             public LevelManager Levels;
 

@@ -15,7 +15,7 @@ public class NPCBehaviourType : MonoBehaviour
     [Header("Air Controls")]
     public Transform RetreatPoint;
     /// <summary>
-    /// Default 20; the code using this offset is not in these files.
+    /// Default 20; how far past its target a flier retreats when no RetreatPoint is set.
     /// </summary>
     public float RetreatPointOffset = 20;
     public float rotatespeed;

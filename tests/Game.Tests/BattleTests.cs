@@ -3,7 +3,7 @@ using Example;
 using UnityEngine;
 using Xunit;
 
-// J4, J7-J10, J12, J17: the battle scenes as the player plays them.
+// The battle scenes as the player plays them.
 public class BattleTests : GameTest
 {
     [Fact]

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J1, J2, J3, J6: the character table, CSV files, the player's progress and the graphics settings.
+// The character table, CSV files, the player's progress and the graphics settings.
 public class DataTests : GameTest
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using VoxelBusters.NativePlugins;
 using Xunit;
 
-// J4, J5, J11, J13-J17: the main menu's parts and the pool scene.
+// The main menu's parts and the pool scene.
 public class MenuTests : GameTest
 {
     [Fact]
